@@ -418,7 +418,8 @@ namespace brivatia.online.sync.common
 			BinaryFormatter serializer = new BinaryFormatter();
 			MemoryStream ms = new MemoryStream();
 			serializer.Serialize(ms, data);
-			
+			ms.Position = 0;
+
 			return ms;
 		}
 

@@ -32,7 +32,7 @@ namespace brivatia.online.sync.common.logs {
             lstIds.Add(entry.Id);
 
             while (slEvents.Count > 200)
-                slEvents.RemoveAt(1);
+                slEvents.RemoveAt(0);
 
             if (eRefresh != null) eRefresh();
 

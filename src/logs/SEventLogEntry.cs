@@ -12,9 +12,9 @@ namespace brivatia.online.sync.common.logs {
 	public class SEventLogEntry {
 
         /// <summary>
-        /// new Guid() is the all-zero value, so entries share one Id until a caller assigns one.
+        /// Each new entry gets its own Id.
         /// </summary>
-        private Guid gidId = new Guid();
+        private Guid gidId = Guid.NewGuid();
         private int intThreadId = 0;
         /// <summary>
         /// Local time at construction; CEventLog may shift it to keep keys unique.
