@@ -378,11 +378,11 @@ namespace brivatia.online.sync.stubs
 			{
 				mExpect("by");
 				IOrderedEnumerable<object[][]> ordered = null;
+				var comparer = Comparer<object>.Create(mCompare);
 				do
 				{
 					COperand key = mOperand();
 					mResolve(key, lstSources);
-					var comparer = Comparer<object>.Create(mCompare);
 					ordered = ordered == null ? lstRows.OrderBy(r => key.Value(r), comparer) : ordered.ThenBy(r => key.Value(r), comparer);
 				}
 				while (mAccept(","));
@@ -581,7 +581,7 @@ namespace brivatia.online.sync.stubs
 				{
 					token.chrKind = char.IsDigit(c) ? 'n' : 'w';
 					int intStart = i;
-					while (i < sql.Length && (char.IsLetterOrDigit(sql[i]) || "_@#$.".IndexOf(sql[i]) >= 0 && (sql[i] != '.' || token.chrKind == 'n'))) { i++; }
+					while (i < sql.Length && (char.IsLetterOrDigit(sql[i]) || "_@#$".IndexOf(sql[i]) >= 0 || (sql[i] == '.' && token.chrKind == 'n'))) { i++; }
 					token.strText = sql.Substring(intStart, i - intStart);
 				}
 				else if (c == '<' && chrNext == '>') { token.strText = "<>"; i += 2; }

@@ -162,8 +162,8 @@ namespace brivatia.online.sync.common.tests
 			using (ISql sql = mConnect(server, string.Empty))
 			{
 				Assert.Equal(-1, sql.ExecInt(new SqlCommand("create database [Sync]")));
-				DataTable dt = sql.ExecDataTable(new SqlCommand("select [name] from [master].[sys].[databases] where [name] = 'Sync'"));
-				Assert.Equal("Sync", Assert.Single(dt.Rows.Cast<DataRow>())["name"]);
+				DataTable dt = sql.ExecDataTable(new SqlCommand("select [name] from [master].[sys].[databases] order by [name]"));
+				Assert.Equal(new[] { "master", "model", "msdb", "Sync", "tempdb" }, dt.Rows.Cast<DataRow>().Select(r => r["name"]));
 				Assert.Equal(42, sql.ExecDataTableInt(new SqlCommand("select 42")));
 				Assert.Equal("it's", sql.ExecDataTableString(new SqlCommand("select N'it''s'")));
 
