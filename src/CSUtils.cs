@@ -153,10 +153,10 @@ namespace brivatia.online.sync.common
 					strType = "geography";
 					break;
 				case 165:                               //varbinary
-					strType = "varbinary(" + length.ToString() + ")";
+					if (length == -1) { strType = "varbinary(MAX)"; } else { strType = "varbinary(" + length.ToString() + ")"; }
 					break;
 				case 167:                               //varchar
-					strType = "varchar(" + length.ToString() + ")";
+					if (length == -1) { strType = "varchar(MAX)"; } else { strType = "varchar(" + length.ToString() + ")"; }
 					break;
 				case 173:                               //binary
 					strType = "binary(" + length.ToString() + ")";
@@ -318,7 +318,7 @@ namespace brivatia.online.sync.common
 		{
 			if (data == string.Empty) { return string.Empty; }
 
-			string ret = data.Trim(new char[] { '\\' });
+			string ret = data.TrimEnd(new char[] { '\\' });
 			ret += "\\";
 
 			return ret;
@@ -488,7 +488,7 @@ namespace brivatia.online.sync.common
 			{
 				byte[] ret = new byte[bufferSize];
 				readSize = data.Read(ret, 0, bufferSize);
-				if (readSize < bufferSize) doit = false;
+				if (readSize == 0) doit = false;
 
 				byte[] buffer2 = new byte[buffer.Length + readSize];
 				Array.Copy(buffer, 0, buffer2, 0, buffer.Length);

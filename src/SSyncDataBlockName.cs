@@ -46,11 +46,18 @@ namespace brivatia.online.sync.common
 			{
 				CSUtils.SplitNameExtension(data, out strOnlyName, out strExt);
 
-				var astrTemp = strOnlyName.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
-				if (astrTemp.Length != 9)
+				var astrTemp = strOnlyName.Split(new char[] { '_' });
+				if (astrTemp.Length < 9)
 				{
 					Trace.WriteLine("invalid name", "SSyncDataBlockName.Parse");
 					return false;
+				}
+				// The table name may hold underscores: it is all between the first four parts and the last four.
+				if (astrTemp.Length > 9)
+				{
+					astrTemp[4] = string.Join("_", astrTemp, 4, astrTemp.Length - 8);
+					Array.Copy(astrTemp, astrTemp.Length - 4, astrTemp, 5, 4);
+					Array.Resize(ref astrTemp, 9);
 				}
 
 				dtCreatedDT = CSUtils.FileStringToDateTime(astrTemp[0]);

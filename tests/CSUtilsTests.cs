@@ -50,6 +50,8 @@ namespace brivatia.online.sync.common.tests
 			Assert.Equal("nvarchar(MAX)", CSUtils.SqlTypeFullString(231, -1, 0, 0));
 			Assert.Equal("nchar(10)", CSUtils.SqlTypeFullString(239, 20, 0, 0));
 			Assert.Equal("varchar(20)", CSUtils.SqlTypeFullString(167, 20, 0, 0));
+			Assert.Equal("varchar(MAX)", CSUtils.SqlTypeFullString(167, -1, 0, 0));
+			Assert.Equal("varbinary(MAX)", CSUtils.SqlTypeFullString(165, -1, 0, 0));
 			Assert.Equal("decimal(18,2)", CSUtils.SqlTypeFullString(106, 9, 18, 2));
 			Assert.Equal("datetime2(7)", CSUtils.SqlTypeFullString(42, 8, 27, 7));
 			Assert.Equal(string.Empty, CSUtils.SqlTypeFullString(1, 0, 0, 0));
@@ -65,6 +67,7 @@ namespace brivatia.online.sync.common.tests
 			Assert.Equal("[tbl]", CSUtils.AddParamParenthesis("[tbl"));
 			Assert.Equal("tbl", CSUtils.StripParamParenthesis("[tbl]"));
 			Assert.Equal("c:\\sync\\", CSUtils.PathComplete("c:\\sync\\\\"));
+			Assert.Equal("\\\\host\\sync\\", CSUtils.PathComplete("\\\\host\\sync"));
 			Assert.Equal("a.syn", CSUtils.PathTrim("c:\\sync\\a.syn"));
 			Assert.Equal("c:\\sync\\", CSUtils.PathTrimFile("c:\\sync\\a.syn"));
 			CSUtils.FileNamePath("c:\\sync\\a.syn", out strPath, out strName);

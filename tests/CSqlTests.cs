@@ -177,6 +177,9 @@ namespace brivatia.online.sync.common.tests
 
 				Assert.True(sql.TransactionBegin());
 				sql.TableCreate("Sync", "Customer", new[] { new SSqlColumn() { Name = "Id", UserTypeId = 56 } });
+				// these reconnect, which would end the open transaction
+				Assert.Equal("sql001", Assert.Throws<Exception>(() => sql.DatabaseAutoClose("Sync", false)).Message);
+				Assert.Equal("sql001", Assert.Throws<Exception>(() => sql.DatabaseShrink("Sync")).Message);
 				Assert.True(sql.TransactionCommit());
 				Assert.False(sql.InTransaction);
 				Assert.True(sql.TableExists("Sync", "Customer"));

@@ -29,14 +29,21 @@ namespace brivatia.online.sync.common.tests
 			var copy = (SSyncDataBlockName)parsed.Clone();
 			Assert.NotSame(parsed, copy);
 			Assert.Equal("20131004130215564_005_0006_101_test_0_0_666_cmp.syn", copy.ToString());
+
+			// a table name with underscores comes back whole from the name that ToString built
+			name.TableName = "_my__table";
+			Assert.True(parsed.Parse(name.ToString()));
+			Assert.Equal("_my__table", parsed.TableName);
+			Assert.Equal(384, parsed.Trans);
+			Assert.False(parsed.Compressed);
 		}
 
 		[Fact]
 		public void ParseRefusesNamesThatAreNotBlockNames()
 		{
 			var name = new SSyncDataBlockName();
-			// a table name with an underscore gives ten parts
-			Assert.False(name.Parse("20131004130215564_005_0006_101_my_table_0_0_666_cmp.syn"));
+			// eight parts
+			Assert.False(name.Parse("20131004130215564_005_0006_101_0_0_666_cmp.syn"));
 			// nine parts, but the partnership id is no number
 			Assert.False(name.Parse("20131004130215564_abc_0006_101_test_0_0_666_cmp.syn"));
 		}
@@ -73,6 +80,13 @@ namespace brivatia.online.sync.common.tests
 			mAssertBlock((SSyncDataBlock)CSUtils.Deserialize(data));
 		}
 
+		[Fact]
+		public void FullStreamIsReadWhenReadsComeInPieces()
+		{
+			byte[] data = CSUtils.SerializeToByteArray(mBlock());
+			Assert.Equal(data, CSUtils.mReadFullStream(new CPieceStream(data)));
+		}
+
 		private static SSyncDataBlock mBlock()
 		{
 			var block = new SSyncDataBlock() { Table = "Customer", FullExport = true };
@@ -96,6 +110,17 @@ namespace brivatia.online.sync.common.tests
 			Assert.Equal(42, block.Records[0].SyncTs);
 			Assert.Equal(7, block.Records[0].Columns["Id"]);
 			Assert.Equal("Ann", block.Records[0].Columns["Name"]);
+		}
+
+		// Hands at most 100 bytes a read, as a network or deflate stream may.
+		private sealed class CPieceStream : MemoryStream
+		{
+			public CPieceStream(byte[] data) : base(data) { }
+
+			public override int Read(byte[] buffer, int offset, int count)
+			{
+				return base.Read(buffer, offset, Math.Min(count, 100));
+			}
 		}
 
 		// Writes this library's types under the older assembly name, as blocks made by libAzure carry them.

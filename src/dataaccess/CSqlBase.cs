@@ -277,6 +277,9 @@ namespace brivatia.online.sync.common.dataaccess
             // Выполнение sql.
             DataTable dt = pExecDataTable(cmd);
 
+            // Проверка.
+            if (dt.Rows.Count == 0) return string.Empty;
+
             // Возвращение результата выполнения метода.
             return CSUtils.DbToStr( dt.Rows[0][0] );
         }
@@ -407,6 +410,8 @@ namespace brivatia.online.sync.common.dataaccess
         public bool DatabaseAutoClose( string databaseName, bool autoClose )  // метод.
         //--------------------------------------------------------------------------------
         {
+            // A new session would end the open transaction.
+            if (blnInTransaction) throw new Exception("sql001");
             // Закрыть соединение с сервером.
             mClose(); mOpen();
 
@@ -433,6 +438,8 @@ namespace brivatia.online.sync.common.dataaccess
         public bool DatabaseRecoveryMode( string databaseName, bool full ) // метод.
         //--------------------------------------------------------------------------------
         {
+            // A new session would end the open transaction.
+            if (blnInTransaction) throw new Exception("sql001");
             // Закрыть соединение с сервером.
             mClose(); mOpen();
 
@@ -459,6 +466,8 @@ namespace brivatia.online.sync.common.dataaccess
         public bool DatabaseShrink( string databaseName ) // метод.
         //--------------------------------------------------------------------------------
         {
+            // A new session would end the open transaction.
+            if (blnInTransaction) throw new Exception("sql001");
             // Закрыть соединение с сервером.
             mClose(); mOpen();
 
