@@ -9,6 +9,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 using System.IO.Compression;
 
+using brivatia.online.sync.common.enums;
+
 namespace brivatia.online.sync.common
 {
 	public static class CSUtils
@@ -75,105 +77,105 @@ namespace brivatia.online.sync.common
 		{
 			string strType = string.Empty;
 
-			switch (typeId)
+			switch ((ESqlUserType)typeId)
 			{
-				case 34:                                //image
+				case ESqlUserType.SqlImage:
 					strType = "image";
 					break;
-				case 35:                                //text
+				case ESqlUserType.SqlText:
 					strType = "text";
 					break;
-				case 36:                                //uniqueidentifier
+				case ESqlUserType.SqlUniqueidentifier:
 					strType = "uniqueidentifier";
 					break;
-				case 40:                                //date
+				case ESqlUserType.SqlDate:
 					strType = "date";
 					break;
-				case 41:                                //time
+				case ESqlUserType.SqlTime:
 					strType = "time(" + scale.ToString() + ")";
 					break;
-				case 42:                                //datetime2
+				case ESqlUserType.SqlDateTime2:
 					strType = "datetime2(" + scale.ToString() + ")";
 					break;
-				case 43:                                //datetimeoffset
+				case ESqlUserType.SqlDateTimeOffset:
 					strType = "datetimeoffset(" + scale.ToString() + ")";
 					break;
-				case 48:                                //tinyint
+				case ESqlUserType.SqlTinyInt:
 					strType = "tinyint";
 					break;
-				case 52:                                //smallint
+				case ESqlUserType.SqlSmallInt:
 					strType = "smallint";
 					break;
-				case 56:                                //int
+				case ESqlUserType.SqlInt:
 					strType = "int";
 					break;
-				case 58:                                //smalldatetime
+				case ESqlUserType.SqlSmallDateTime:
 					strType = "smalldatetime";
 					break;
-				case 59:                                //real
+				case ESqlUserType.SqlReal:
 					strType = "real";
 					break;
-				case 60:                                //money
+				case ESqlUserType.SqlMoney:
 					strType = "money";
 					break;
-				case 61:                                //datetime
+				case ESqlUserType.SqlDateTime:
 					strType = "datetime";
 					break;
-				case 62:                                //float
+				case ESqlUserType.SqlFloat:
 					strType = "float";
 					break;
-				case 98:                                //sql_variant
+				case ESqlUserType.SqlSql_Variant:
 					strType = "sql_variant";
 					break;
-				case 99:                                //ntext
+				case ESqlUserType.SqlnText:
 					strType = "ntext";
 					break;
-				case 104:                               //bit
+				case ESqlUserType.SqlBit:
 					strType = "bit";
 					break;
-				case 106:                               //decimal
+				case ESqlUserType.SqlDecimal:
 					strType = "decimal(" + precision.ToString() + "," + scale.ToString() + ")";
 					break;
-				case 108:                               //numeric
+				case ESqlUserType.SqlNumeric:
 					strType = "numeric(" + precision.ToString() + "," + scale.ToString() + ")";
 					break;
-				case 122:                               //smallmoney
+				case ESqlUserType.SqlSmallMoney:
 					strType = "smallmoney";
 					break;
-				case 127:                               //bigint
+				case ESqlUserType.SqlBigInt:
 					strType = "bigint";
 					break;
-				case 128:                               //hierarchyid
+				case ESqlUserType.SqlHierarchyId:
 					strType = "hierarchyid";
 					break;
-				case 129:                               //geometry
+				case ESqlUserType.SqlGeometry:
 					strType = "geometry";
 					break;
-				case 130:                               //geography
+				case ESqlUserType.SqlGeography:
 					strType = "geography";
 					break;
-				case 165:                               //varbinary
+				case ESqlUserType.SqlvarBinary:
 					if (length == -1) { strType = "varbinary(MAX)"; } else { strType = "varbinary(" + length.ToString() + ")"; }
 					break;
-				case 167:                               //varchar
+				case ESqlUserType.SqlvarChar:
 					if (length == -1) { strType = "varchar(MAX)"; } else { strType = "varchar(" + length.ToString() + ")"; }
 					break;
-				case 173:                               //binary
+				case ESqlUserType.SqlBinary:
 					strType = "binary(" + length.ToString() + ")";
 					break;
-				case 175:                               //char
+				case ESqlUserType.SqlChar:
 					strType = "char(" + length.ToString() + ")";
 					break;
-				case 189:                               //timestamp
+				case ESqlUserType.SqlTimeStamp:
 					strType = "timestamp";
 					break;
-				case 231:                               //nvarchar
+				case ESqlUserType.SqlnvarChar:
 					if (length == -1) { strType = "nvarchar(MAX)"; } else { strType = "nvarchar(" + (length / 2).ToString() + ")"; }
 					break;
-				case 239:                               //nchar
+				case ESqlUserType.SqlnChar:
 					strType = "nchar(" + (length / 2).ToString() + ")";
 					break;
-				case 241:                               //xml
+				case ESqlUserType.SqlXml:
 					strType = "xml";
 					break;
 			}
@@ -188,105 +190,105 @@ namespace brivatia.online.sync.common
 			//lots of types not supported by SqlDbType enum [may be unconstrained]
 			//	http://msdn.microsoft.com/en-us/library/cc716729(v=vs.110).aspx
 
-			switch (typeId)
+			switch ((ESqlUserType)typeId)
 			{
-				case 34:                                //image
+				case ESqlUserType.SqlImage:
 					sqlType = System.Data.SqlDbType.Image;
 					break;
-				case 35:                                //text
+				case ESqlUserType.SqlText:
 					sqlType = System.Data.SqlDbType.Text;
 					break;
-				case 36:                                //uniqueidentifier
+				case ESqlUserType.SqlUniqueidentifier:
 					sqlType = System.Data.SqlDbType.UniqueIdentifier;
 					break;
-				case 40:                                //date
+				case ESqlUserType.SqlDate:
 					sqlType = System.Data.SqlDbType.Date;
 					break;
-				case 41:                                //time
+				case ESqlUserType.SqlTime:
 					sqlType = System.Data.SqlDbType.Time;
 					break;
-				case 42:                                //datetime2
+				case ESqlUserType.SqlDateTime2:
 					sqlType = System.Data.SqlDbType.DateTime2;
 					break;
-				case 43:                                //datetimeoffset
+				case ESqlUserType.SqlDateTimeOffset:
 					sqlType = System.Data.SqlDbType.DateTimeOffset;
 					break;
-				case 48:                                //tinyint
+				case ESqlUserType.SqlTinyInt:
 					sqlType = System.Data.SqlDbType.TinyInt;
 					break;
-				case 52:                                //smallint
+				case ESqlUserType.SqlSmallInt:
 					sqlType = System.Data.SqlDbType.SmallInt;
 					break;
-				case 56:                                //int
+				case ESqlUserType.SqlInt:
 					sqlType = System.Data.SqlDbType.Int;
 					break;
-				case 58:                                //smalldatetime
+				case ESqlUserType.SqlSmallDateTime:
 					sqlType = System.Data.SqlDbType.SmallDateTime;
 					break;
-				case 59:                                //real
+				case ESqlUserType.SqlReal:
 					sqlType = System.Data.SqlDbType.Real;
 					break;
-				case 60:                                //money
+				case ESqlUserType.SqlMoney:
 					sqlType = System.Data.SqlDbType.Money;
 					break;
-				case 61:                                //datetime
+				case ESqlUserType.SqlDateTime:
 					sqlType = System.Data.SqlDbType.DateTime;
 					break;
-				case 62:                                //float
+				case ESqlUserType.SqlFloat:
 					sqlType = System.Data.SqlDbType.Float;
 					break;
-				case 98:                                //sql_variant
+				case ESqlUserType.SqlSql_Variant:
 					sqlType = System.Data.SqlDbType.Variant;
 					break;
-				case 99:                                //ntext
+				case ESqlUserType.SqlnText:
 					sqlType = System.Data.SqlDbType.NText;
 					break;
-				case 104:                               //bit
+				case ESqlUserType.SqlBit:
 					sqlType = System.Data.SqlDbType.Bit;
 					break;
-				case 106:                               //decimal
+				case ESqlUserType.SqlDecimal:
 					sqlType = System.Data.SqlDbType.Decimal;
 					break;
-				case 108:                               //numeric
+				case ESqlUserType.SqlNumeric:
 					sqlType = System.Data.SqlDbType.Decimal;
 					break;
-				case 122:                               //smallmoney
+				case ESqlUserType.SqlSmallMoney:
 					sqlType = System.Data.SqlDbType.SmallMoney;
 					break;
-				case 127:                               //bigint
+				case ESqlUserType.SqlBigInt:
 					sqlType = System.Data.SqlDbType.BigInt;
 					break;
-				case 128:                               //hierarchyid
+				case ESqlUserType.SqlHierarchyId:
 					sqlType = System.Data.SqlDbType.Variant;
 					break;
-				case 129:                               //geometry
+				case ESqlUserType.SqlGeometry:
 					sqlType = System.Data.SqlDbType.Variant;
 					break;
-				case 130:                               //geography
+				case ESqlUserType.SqlGeography:
 					sqlType = System.Data.SqlDbType.Variant;
 					break;
-				case 165:                               //varbinary
+				case ESqlUserType.SqlvarBinary:
 					sqlType = System.Data.SqlDbType.VarBinary;
 					break;
-				case 167:                               //varchar
+				case ESqlUserType.SqlvarChar:
 					sqlType = System.Data.SqlDbType.VarChar;
 					break;
-				case 173:                               //binary
+				case ESqlUserType.SqlBinary:
 					sqlType = System.Data.SqlDbType.Binary;
 					break;
-				case 175:                               //char
+				case ESqlUserType.SqlChar:
 					sqlType = System.Data.SqlDbType.Char;
 					break;
-				case 189:                               //timestamp
+				case ESqlUserType.SqlTimeStamp:
 					sqlType = System.Data.SqlDbType.Timestamp;
 					break;
-				case 231:                               //nvarchar
+				case ESqlUserType.SqlnvarChar:
 					sqlType = System.Data.SqlDbType.NVarChar;
 					break;
-				case 239:                               //nchar
+				case ESqlUserType.SqlnChar:
 					sqlType = System.Data.SqlDbType.NChar;
 					break;
-				case 241:                               //xml
+				case ESqlUserType.SqlXml:
 					sqlType = System.Data.SqlDbType.Xml;
 					break;
 			}
@@ -486,13 +488,13 @@ namespace brivatia.online.sync.common
 
 			while (doit == true)
 			{
-				byte[] ret = new byte[bufferSize];
-				readSize = data.Read(ret, 0, bufferSize);
+				byte[] chunk = new byte[bufferSize];
+				readSize = data.Read(chunk, 0, bufferSize);
 				if (readSize == 0) doit = false;
 
 				byte[] buffer2 = new byte[buffer.Length + readSize];
 				Array.Copy(buffer, 0, buffer2, 0, buffer.Length);
-				Array.Copy(ret, 0, buffer2, buffer.Length, readSize);
+				Array.Copy(chunk, 0, buffer2, buffer.Length, readSize);
 				buffer = buffer2;
 			}
 
