@@ -11,26 +11,20 @@ namespace brivatia.online.sync.common
     {
         public override Type BindToType(string assemblyName, string typeName)
         {
-            Type tTemp = null;
+            string strAssembly;
 
-            string strTemp;
-
-			if (assemblyName.Contains("libAzure")) { strTemp = Assembly.GetExecutingAssembly().FullName; }
-            else { strTemp = assemblyName; }
+			if (assemblyName.Contains("libAzure")) { strAssembly = Assembly.GetExecutingAssembly().FullName; }
+            else { strAssembly = assemblyName; }
 
 			if (typeName.Contains("libAzure"))
 			{
-				var astrTemp = typeName.Split(new char[] { ',' } );
-				var strName = string.Empty;
+				var astrParts = typeName.Split(new char[] { ',' } );
 
-				Assembly dliUtils = Assembly.GetAssembly(typeof(CSUtils));
-				strName = string.Format("{0}, {1}]]", astrTemp[0], dliUtils.FullName);
-				typeName = strName;
+				Assembly asmUtils = Assembly.GetAssembly(typeof(CSUtils));
+				typeName = string.Format("{0}, {1}]]", astrParts[0], asmUtils.FullName);
 			}
 
-			tTemp = Type.GetType(string.Format("{0}, {1}", typeName, strTemp));
-
-            return tTemp;
+			return Type.GetType(string.Format("{0}, {1}", typeName, strAssembly));
         }
     }
 }
