@@ -10,13 +10,13 @@ namespace brivatia.online.sync.common
     public class STransfer
     {
         /// <summary>
-        /// Every field starts at zero through default(int) until it is assigned.
+        /// Every field starts at zero until it is assigned.
         /// </summary>
-        private int intId = default(int);
-        private int intSourceId = default(int);
-        private int intSourceStatus = default(int);
-        private int intDestinationId = default(int);
-        private int intDestinationStatus = default(int);
+        private int intId = 0;
+        private int intSourceId = 0;
+        private int intSourceStatus = 0;
+        private int intDestinationId = 0;
+        private int intDestinationStatus = 0;
 
         [DataMember]
         public int Id
