@@ -66,11 +66,7 @@ namespace brivatia.online.sync.common.dataaccess
                     if (objSqlConnection.State == ConnectionState.Broken || 
                         objSqlConnection.State == ConnectionState.Closed)
                     {
-                        // Проверка.
-                        if (blnInTransaction) throw new Exception("sql001");
-                        // mClose sets the field to null, so mOpen builds a new SqlConnection
-                        // instead of reopening the broken one.
-                        mClose(); mOpen();
+                        mReopen();
                     }
                 }
                 return objSqlConnection;
@@ -410,10 +406,8 @@ namespace brivatia.online.sync.common.dataaccess
         public bool DatabaseAutoClose( string databaseName, bool autoClose )  // метод.
         //--------------------------------------------------------------------------------
         {
-            // A new session would end the open transaction.
-            if (blnInTransaction) throw new Exception("sql001");
             // Закрыть соединение с сервером.
-            mClose(); mOpen();
+            mReopen();
 
             // Признак результата выполнения метода.
             bool blnResult = true;
@@ -438,10 +432,8 @@ namespace brivatia.online.sync.common.dataaccess
         public bool DatabaseRecoveryMode( string databaseName, bool full ) // метод.
         //--------------------------------------------------------------------------------
         {
-            // A new session would end the open transaction.
-            if (blnInTransaction) throw new Exception("sql001");
             // Закрыть соединение с сервером.
-            mClose(); mOpen();
+            mReopen();
 
             // Признак результата выполнения метода.
             bool blnResult = true;
@@ -466,10 +458,8 @@ namespace brivatia.online.sync.common.dataaccess
         public bool DatabaseShrink( string databaseName ) // метод.
         //--------------------------------------------------------------------------------
         {
-            // A new session would end the open transaction.
-            if (blnInTransaction) throw new Exception("sql001");
             // Закрыть соединение с сервером.
-            mClose(); mOpen();
+            mReopen();
 
             // Признак результата выполнения метода.
             bool blnResult = true;
@@ -1395,6 +1385,17 @@ namespace brivatia.online.sync.common.dataaccess
             objSqlConnection.Open();
 
             return true;
+        }
+    //--------------------------------------------------------------------------------
+        private void mReopen() // метод.
+        //--------------------------------------------------------------------------------
+        {
+            // Проверка.
+            // A new session would not carry the open server-side transaction.
+            if (blnInTransaction) throw new Exception("sql001");
+            // mClose sets the field to null, so mOpen builds a new SqlConnection
+            // instead of reopening the broken one.
+            mClose(); mOpen();
         }
     //--------------------------------------------------------------------------------
         public void Dispose()
